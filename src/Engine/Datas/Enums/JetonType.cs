@@ -57,7 +57,7 @@ namespace UTLite
                 if (gr.Id == Id)
                 {
                     if (valid) valid = gr.Valid;
-                    return gr.TextShort_;
+                    return gr.TextShort_ + (valid ? "" : " (Groupe supprimé)");
                 }
                 if (gr.ChildIds.Contains(Id))
                 {
