@@ -24,11 +24,11 @@ namespace UTLite
                 }
                 else
                 {
-                    GlobalConfig_GroupForEntity? ar = dbLines.Where(x => x.Id == dbLine.ParentId).SingleOrDefault();
-                    if (ar != null)
+                    GlobalConfig_GroupForEntity? dbParent = dbLines.Where(x => x.Id == dbLine.ParentId).SingleOrDefault();
+                    if (dbParent != null)
                     {
-                        ar.Childs.Add(dbLine);
-                        AddChildId(ar, dbLine.Id);
+                        dbParent.Childs.Add(dbLine);
+                        AddChildId(dbParent, dbLine.Id);
                     }
                 }
             }
