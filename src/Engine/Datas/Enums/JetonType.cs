@@ -41,10 +41,10 @@ namespace UTLite
 			{
 				if (dbparent.ParentId == dbparent.Id)
                     throw new Exception($"Groupe {dbparent.Text} ({dbparent.Id}) est parent de lui-même.");
-                GlobalConfig_GroupForEntity? dRow2 = this.Item(dbparent.ParentId);
-				if (dRow2 == null)
+                GlobalConfig_GroupForEntity? dbGrandParent = this.Item(dbparent.ParentId);
+				if (dbGrandParent == null)
                     throw new Exception($"Groupe père de {dbparent.Text} ({dbparent.Id}) non trouvé.");
-                AddChildId(dRow2, childId);
+                AddChildId(dbGrandParent, childId);
 			}
 		}
 
