@@ -130,7 +130,7 @@ namespace UTLite
 			get {
 				if (_Schools == null)
 				{
-					_Schools = Items.Where(x => x.GrpType == GroupForEntity_Type.School).OrderBy(x => x.Ord).ToArray(); ;
+					_Schools = Items.Where(x => x.GrpType == GroupForEntity_Type.School).OrderBy(x => x.Ord).ToArray();
 				}
 				return _Schools;
 			}
@@ -142,7 +142,7 @@ namespace UTLite
 			get {
 				if (_Cities == null)
 				{
-					_Cities = Items.Where(x => x.GrpType == GroupForEntity_Type.City).OrderBy(x => x.Ord).ToArray(); ;
+					_Cities = Items.Where(x => x.GrpType == GroupForEntity_Type.City).OrderBy(x => x.Ord).ToArray();
 				}
 				return _Cities;
 			}
@@ -154,7 +154,7 @@ namespace UTLite
 			get {
 				if (_SchoolGroups == null)
 				{
-					_SchoolGroups = Items.Where(x => x.GrpType == GroupForEntity_Type.SchoolGroup).OrderBy(x => x.Ord).ToArray(); ;
+					_SchoolGroups = Items.Where(x => x.GrpType == GroupForEntity_Type.SchoolGroup).OrderBy(x => x.Ord).ToArray();
 				}
 				return _SchoolGroups;
 			}
@@ -166,7 +166,7 @@ namespace UTLite
 			get {
 				if (_ClassRooms == null)
 				{
-					_ClassRooms = Items.Where(x => x.GrpType == GroupForEntity_Type.ClassRoom).OrderBy(x => x.Ord).ToArray(); ;
+					_ClassRooms = Items.Where(x => x.GrpType == GroupForEntity_Type.ClassRoom).OrderBy(x => x.Ord).ToArray();
 				}
 				return _ClassRooms;
 			}
@@ -178,7 +178,7 @@ namespace UTLite
 			get {
 				if (_ClassLevels == null)
 				{
-					_ClassLevels = Items.Where(x => x.GrpType == GroupForEntity_Type.ClassLevel).OrderBy(x => x.Ord).ToArray(); ;
+					_ClassLevels = Items.Where(x => x.GrpType == GroupForEntity_Type.ClassLevel).OrderBy(x => x.Ord).ToArray();
 				}
 				return _ClassLevels;
 			}
@@ -190,7 +190,7 @@ namespace UTLite
 			get {
 				if (_Transports == null)
 				{
-					_Transports = Items.Where(x => x.GrpType == GroupForEntity_Type.Transport).OrderBy(x => x.Ord).ToArray(); ;
+					_Transports = Items.Where(x => x.GrpType == GroupForEntity_Type.Transport).OrderBy(x => x.Ord).ToArray();
 				}
 				return _Transports;
 			}
@@ -202,7 +202,7 @@ namespace UTLite
 			get {
 				if (_Districts == null)
 				{
-					_Districts = Items.Where(x => x.GrpType == GroupForEntity_Type.District).OrderBy(x => x.Ord).ToArray(); ;
+					_Districts = Items.Where(x => x.GrpType == GroupForEntity_Type.District).OrderBy(x => x.Ord).ToArray();
 				}
 				return _Districts;
 			}
